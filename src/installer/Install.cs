@@ -70,9 +70,9 @@ namespace DorteRa
         public static void Run(string zip, string dir, bool perMachine)
         {
             string tmp = Path.Combine(Path.GetTempPath(), "BelnoRexSetup-" + Guid.NewGuid().ToString("N"));
-            ZipFile.ExtractToDirectory(zip, tmp);
             try
             {
+                ZipFile.ExtractToDirectory(zip, tmp);
                 string exe = Directory.GetFiles(tmp, "*.exe", SearchOption.AllDirectories)[0];
                 string args = "/S " + (perMachine ? "/allusers" : "/currentuser") + (dir != null ? " /D=" + dir : "");
                 using (Process p = Process.Start(new ProcessStartInfo(exe, args) { UseShellExecute = false }))

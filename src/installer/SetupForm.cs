@@ -14,10 +14,10 @@ namespace DorteRa
     {
         // ── Paleta ─────────────────────────────────────────
         static readonly Color Bg    = ColorTranslator.FromHtml("#0C0817");   // fundo
-        static readonly Color Panel2= ColorTranslator.FromHtml("#150E26");   // barra/cartão
-        static readonly Color Field = ColorTranslator.FromHtml("#1D1333");   // entradas
-        static readonly Color Ink   = ColorTranslator.FromHtml("#F4ECFF");   // texto
-        static readonly Color Muted = ColorTranslator.FromHtml("#A28ECB");   // texto secundário
+        static readonly Color Bar   = ColorTranslator.FromHtml("#150E26");   // barra/cartão
+        internal static readonly Color Field = ColorTranslator.FromHtml("#1D1333");   // entradas
+        internal static readonly Color Ink   = ColorTranslator.FromHtml("#F4ECFF");   // texto
+        internal static readonly Color Muted = ColorTranslator.FromHtml("#A28ECB");   // texto secundário
         static readonly Color Cyan  = ColorTranslator.FromHtml("#00E5FF");   // acento
 
         Image imgMark, imgText;
@@ -96,7 +96,7 @@ namespace DorteRa
 
         void BuildTitleBar()
         {
-            Panel bar = new Panel { Dock = DockStyle.Top, Height = 40, BackColor = Panel2 };
+            Panel bar = new Panel { Dock = DockStyle.Top, Height = 40, BackColor = Bar };
 
             PictureBox mark = new PictureBox {
                 Image = imgMark, SizeMode = PictureBoxSizeMode.Zoom,
@@ -456,8 +456,7 @@ namespace DorteRa
             Rectangle r = new Rectangle(0, 0, Width - 1, Height - 1);
             Color fill = hover ? Color.FromArgb(40, 124, 77, 255) : Color.FromArgb(22, 124, 77, 255);
             Color border = hover ? Color.FromArgb(170, 124, 77, 255) : Color.FromArgb(90, 124, 77, 255);
-            Color content = hover ?
-                ColorTranslator.FromHtml("#F4ECFF") : ColorTranslator.FromHtml("#A28ECB");
+            Color content = hover ? SetupForm.Ink : SetupForm.Muted;
             using (GraphicsPath path = Rounded.Path(r, Height / 2))
             using (SolidBrush b = new SolidBrush(fill))
             using (Pen pen = new Pen(border))
@@ -488,7 +487,7 @@ namespace DorteRa
 
     class DarkMenuColors : ProfessionalColorTable
     {
-        static readonly Color Panel = ColorTranslator.FromHtml("#1D1333");
+        static readonly Color Panel = SetupForm.Field;
         static readonly Color Hover = Color.FromArgb(70, 124, 77, 255);
         static readonly Color Border = Color.FromArgb(110, 124, 77, 255);
         public override Color MenuBorder { get { return Border; } }

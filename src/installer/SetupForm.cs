@@ -65,8 +65,7 @@ namespace DorteRa
 
         static Image LoadRes(string name)
         {
-            Stream st = Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
-            return Image.FromStream(st);
+            return Image.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream(name));
         }
 
         // ─────────────────────────────────────────────────
@@ -333,14 +332,12 @@ namespace DorteRa
 
         void SetStage(int n)
         {
-            string arrow = " → ";
             string[] labels = { L.T("stage_dl"), L.T("stage_verify"), L.T("stage_install") };
-            int current = n == 1 ? 0 : n == 2 ? 1 : 2;
             string chips = "";
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < labels.Length; i++)
             {
-                if (i > 0) chips += arrow;
-                chips += (i == current) ? "[" + labels[i] + "]" : labels[i];
+                if (i > 0) chips += " → ";
+                chips += (i == n - 1) ? "[" + labels[i] + "]" : labels[i];
             }
             progStage.Text = L.T("step") + " " + n + " " + L.T("of3") + "  ·  " + chips;
         }
@@ -375,12 +372,12 @@ namespace DorteRa
                     btnCancelDl.Enabled = false;
                 });
 
-                string only = installDir.TrimEnd('\\');
-                string def = DefaultDir().TrimEnd('\\');
+                string chosen = installDir.TrimEnd('\\');
+                string standard = DefaultDir().TrimEnd('\\');
                 // instalação própria vai para o que o instalador mandar;
                 // caso de instalação existente (auto), o instalador preserva a pasta.
-                string sep = string.Equals(only, def, StringComparison.OrdinalIgnoreCase) ? null : installDir;
-                Installer.Run(zip, sep, Existing.PerMachine);
+                string customDir = string.Equals(chosen, standard, StringComparison.OrdinalIgnoreCase) ? null : installDir;
+                Installer.Run(zip, customDir, Existing.PerMachine);
                 Existing.Detect();
                 if (Existing.Dir != null) installDir = Existing.Dir;
 
@@ -403,8 +400,7 @@ namespace DorteRa
                 Ui(delegate {
                     doneSub.Text = L.F("done_sub", Feed.Version);
                     Show(screenDone);
-                    bool run = chkRun.Checked;
-                    if (run) { LaunchApp(); Close(); }
+                    if (chkRun.Checked) { LaunchApp(); Close(); }
                 });
             }
             catch (Exception ex)
